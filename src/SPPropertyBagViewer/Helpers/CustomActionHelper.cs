@@ -1,6 +1,4 @@
 using Microsoft.SharePoint;
-using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Navigation;
 
 namespace SPPropertyBagViewer.Helpers
 {
