@@ -29,8 +29,8 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
 
         private const string ListIdParamName = "ListId";
         private const string ItemIdParamName = "ItemId";
-        private const string EnalblePbvForItemsKey = "SPPropertiBagViewer_EnablePbvForListItems";
-        private const string EnalblePbvForItemsPermissionsKey = "SPPropertiBagViewer_EnalblePbvForItemsPermissions";
+        private const string EnablePbvForItemsKey = "SPPropertiBagViewer_EnablePbvForListItems";
+        private const string EnablePbvForItemsPermissionsKey = "SPPropertiBagViewer_EnalblePbvForItemsPermissions";
         private const string MenuTitle = "Propery Bag Viwer";
         private const string UrlToViewPage = @"javascript:window.open('{SiteUrl}/_layouts/SPPropertyBagViewer/SPPropertyBagViewer.aspx?ListId={ListId}&amp;ItemId={ItemId}','_blank');";
 
@@ -123,7 +123,7 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
 
         private void BindPBInfo()
         {
-            var pbValues = GetObjectProperiesBagByType(_pbItemType, _listId, _itemId);
+            var pbValues = GetObjectPropertiesBagByType(_pbItemType, _listId, _itemId);
             if (pbValues == null||pbValues.Count<=0)
             {
                 ShowMessage("No properties");
@@ -171,7 +171,7 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
             return string.Empty;
         }
 
-        private Hashtable GetObjectProperiesBagByType(PropertyBagItemType propertyBagItemType, string listId, string itemId)
+        private Hashtable GetObjectPropertiesBagByType(PropertyBagItemType propertyBagItemType, string listId, string itemId)
         {
             switch (propertyBagItemType)
             {
@@ -238,7 +238,7 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
             {
 
                 SPList list = selectedWeb.Lists.GetList(new Guid(listId), true);
-                var propValue = PropertyBagHelper.GetPropertyValue(list, EnalblePbvForItemsKey);
+                var propValue = PropertyBagHelper.GetPropertyValue(list, EnablePbvForItemsKey);
                 result = !string.IsNullOrEmpty(propValue) && propValue != false.ToString();
             }
             catch (Exception ex)
@@ -256,7 +256,7 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
             {
 
                 SPList list = selectedWeb.Lists.GetList(new Guid(listId), true);
-                var propValue = PropertyBagHelper.GetPropertyValue(list, EnalblePbvForItemsPermissionsKey);
+                var propValue = PropertyBagHelper.GetPropertyValue(list, EnablePbvForItemsPermissionsKey);
                 if(string.IsNullOrEmpty(propValue))
                     return null;
                 string[] strRoles = propValue.Split(new [] {','}, StringSplitOptions.RemoveEmptyEntries);
@@ -288,8 +288,8 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
                     list.DeleteEcbCustomAction(MenuTitle);
                 }
 
-                PropertyBagHelper.SetPropertyValue(list, EnalblePbvForItemsKey,enable.ToString());
-                PropertyBagHelper.SetPropertyValue(list, EnalblePbvForItemsPermissionsKey, enable?string.Join(",", permissions):"");
+                PropertyBagHelper.SetPropertyValue(list, EnablePbvForItemsKey,enable.ToString());
+                PropertyBagHelper.SetPropertyValue(list, EnablePbvForItemsPermissionsKey, enable?string.Join(",", permissions):"");
             }
             catch (Exception ex)
             {
@@ -300,12 +300,12 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
         private SPBasePermissions GetResultSPBasePermissions(List<string> roleNames)
         {
             List<SPRoleDefinition> roles = new List<SPRoleDefinition>();
-            List<SPRoleDefinition> SPRoleDefinitions = SPContext.Current.Web.RoleDefinitions
+            List<SPRoleDefinition> roleDefinitions = SPContext.Current.Web.RoleDefinitions
                 .Cast<SPRoleDefinition>()
                 .Select(roleDef => roleDef).ToList();
             foreach (var roleName in roleNames)
             {
-                roles.Add(SPRoleDefinitions.First(x=>x.Name==roleName));
+                roles.Add(roleDefinitions.First(x=>x.Name==roleName));
             }
             SPBasePermissions result = roles[0].BasePermissions;
             for (int i = 1; i < roles.Count; i++)
