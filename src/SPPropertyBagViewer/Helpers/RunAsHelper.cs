@@ -70,8 +70,7 @@ namespace SPPropertyBagViewer.Helpers
                         web.AllowUnsafeUpdates = true;
                         try
                         {
-                            var spListInsecure = web.Lists[spList.ID];
-                            secureCode(spListInsecure);
+                            secureCode(web.Lists[spList.ID]);
                         }
                         finally
                         {
@@ -99,9 +98,7 @@ namespace SPPropertyBagViewer.Helpers
                         web.AllowUnsafeUpdates = true;
                         try
                         {
-                            var spListInsecure = web.Lists[spListItem.ParentList.ID];
-                            var spListItemInsecure = spListInsecure.GetItemById(spListItem.ID);
-                            secureCode(spListItemInsecure);
+                            secureCode(web.Lists[spListItem.ParentList.ID].GetItemById(spListItem.ID));
                         }
                         finally
                         {

@@ -301,8 +301,7 @@ namespace SPPropertyBagViewer.Layouts.SPPropertyBagViewer
         {
             List<SPRoleDefinition> roles = new List<SPRoleDefinition>();
             List<SPRoleDefinition> roleDefinitions = SPContext.Current.Web.RoleDefinitions
-                .Cast<SPRoleDefinition>()
-                .Select(roleDef => roleDef).ToList();
+                .Cast<SPRoleDefinition>().ToList();
             foreach (var roleName in roleNames)
             {
                 roles.Add(roleDefinitions.First(x=>x.Name==roleName));
