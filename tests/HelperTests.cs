@@ -6,7 +6,7 @@ using Xunit;
 namespace SPPropertyBagViewer.Tests
 {
     /// <summary>
-    /// Job 5: the public helpers that other farm code calls.
+    /// The public helpers that other farm code calls.
     /// </summary>
     public class HelperTests
     {

@@ -3,7 +3,7 @@ using Xunit;
 namespace SPPropertyBagViewer.Tests
 {
     /// <summary>
-    /// Jobs 1 to 4: the page served by the example host.
+    /// The page served by the example host.
     /// </summary>
     public class PageTests : IClassFixture<ExampleHost>
     {
@@ -20,7 +20,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 1: the web's property bag, the site settings link and no list settings.
+        /// The web's property bag, the site settings link and no list settings.
         /// </summary>
         [Fact]
         public void SitePageShowsTheWebProperties()
@@ -35,7 +35,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 2: the root folder's property bag, the list settings link and the web's roles.
+        /// The root folder's property bag, the list settings link and the web's roles.
         /// </summary>
         [Fact]
         public void ListPageShowsTheRootFolderPropertiesAndTheRoles()
@@ -53,7 +53,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 2: a list id that is no Guid, or names no list, shows the error instead of the grid.
+        /// A list id that is no Guid, or names no list, shows the error instead of the grid.
         /// </summary>
         [Theory]
         [InlineData("not-a-guid", "FormatException")]
@@ -67,7 +67,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 3: the item's property bag and the close link.
+        /// The item's property bag and the close link.
         /// </summary>
         [Fact]
         public void ItemPageShowsTheItemProperties()
@@ -81,7 +81,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 3: an empty bag says so; an unknown item shows the error.
+        /// An empty bag says so; an unknown item shows the error.
         /// </summary>
         [Fact]
         public void EmptyOrUnknownItemShowsAMessage()
@@ -94,7 +94,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 4: applying the box with two roles saves them, and the list page shows them again.
+        /// Applying the box with two roles saves them, and the list page shows them again.
         /// </summary>
         [Fact]
         public void ApplyingTheViewerForItemsSavesTheRoles()
@@ -112,7 +112,7 @@ namespace SPPropertyBagViewer.Tests
         }
 
         /// <summary>
-        /// Job 4: the box without a role saves nothing; unticking saves False and no roles.
+        /// The box without a role saves nothing; unticking saves False and no roles.
         /// </summary>
         [Fact]
         public void NoRoleSavesNothingAndUntickingTurnsTheViewerOff()
